@@ -1,0 +1,15 @@
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.UI;
+using Braberex;
+
+namespace Braberex.Commands
+{
+    [Transaction(TransactionMode.Manual)]
+    public class LoadFamilyJTB : LoadFamily
+    {
+        /// <summary>
+        /// Selects JTB; every other behaviour comes from the LoadFamily base.
+        /// </summary>
+        public override ExpertFamily Family { get { return ExpertFamily.JTB; } }
+    }
+}
