@@ -19,12 +19,12 @@ namespace Braberex
     public static bool HasFamily( Document doc, ExpertFamily family ) => doc.HasAny<FamilySymbol>( BuiltInCategory.OST_StructConnections, x => family.GetName() == x.FamilyName );
 
     /// <summary>
-    /// Returns false for None and true when a type of the family is already loaded. Otherwise it
+    /// Returns false for Invalid and true when a type of the family is already loaded. Otherwise it
     /// returns the result of loading the family file. The check avoids loading the file again.
     /// </summary>
     public static bool ImportInto( Document doc, ExpertFamily family )
     {
-      if( family == ExpertFamily.None )
+      if( family == ExpertFamily.Invalid )
         return false;
 
       if( HasFamily( doc, family ) )

@@ -11,7 +11,7 @@ namespace Braberex
   {
     /// <summary>
     /// Returns the family name as it appears in the model, which ExpertFamilyManager compares
-    /// against. None and unknown values give null, which matches no family.
+    /// against. Invalid and unknown values give null, which matches no family.
     /// </summary>
     public static string GetName( this ExpertFamily family )
     {
@@ -53,7 +53,7 @@ namespace Braberex
 
     public static string GetFilePath( this ExpertFamily family )
     {
-      if( family == ExpertFamily.None )
+      if( family == ExpertFamily.Invalid )
         return null;
 
       // Order must follow the family index, not the enum names: index 1 reads "JTA-K.rfa". An
@@ -244,6 +244,7 @@ namespace Braberex
         case ExpertElement.ButtonJBA_5: return typeof(Commands.PlaceElementJBA_5).FullName;
         case ExpertElement.ButtonJBA_6: return typeof(Commands.PlaceElementJBA_6).FullName;
         case ExpertElement.ButtonJBA_7: return typeof(Commands.PlaceElementJBA_7).FullName;
+        case ExpertElement.ButtonJBA_8: return typeof(Commands.PlaceElementJBA_8).FullName;
         case ExpertElement.ButtonJDA_10: return typeof(Commands.PlaceElementJDA_10).FullName;
         case ExpertElement.ButtonJDA_12: return typeof(Commands.PlaceElementJDA_12).FullName;
         case ExpertElement.ButtonJDA_14: return typeof(Commands.PlaceElementJDA_14).FullName;

@@ -53,7 +53,7 @@ namespace Braberex
             {
               storage = DataStorage.Create( doc );
               storage.Name = name;
-              var entity = new Entity( ProjectGuidSchema.SchemaId );
+              var entity = new Entity( ProjectGuidSchema.GetSchema() );
               entity.Set<Guid>( "GUID", guid = Guid.NewGuid() );
               storage.SetEntity( entity );
               t.Commit();

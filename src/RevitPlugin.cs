@@ -57,6 +57,10 @@ namespace Braberex {
             ExpertConnection.Instance.OnDataIn += OnConnectionDataIn;
             ExpertConnection.Instance.OnCloseExportForm += OnConnectionCloseExportForm;
 
+            // The updater clears a channel's utilization whenever the model changes the channel.
+            UtilizationUpdater.Instance = new UtilizationUpdater(application.ActiveAddInId);
+            UtilizationUpdater.Instance.Register();
+
             // build specific ui
             BuildUI(application);
 
@@ -69,6 +73,9 @@ namespace Braberex {
 
         private void Shutdown(UIControlledApplication application) {
             Instance = null;
+
+            UtilizationUpdater.Instance?.Unregister();
+            UtilizationUpdater.Instance = null;
 
             // dispose connection handler
             ExpertConnection.Instance.Shutdown();

@@ -69,7 +69,7 @@ namespace Braberex
             // Writes only when nonzero, so elements already at zero get no needless edit.
             if( utilization != null && utilization.AsDouble() != 0 )
             {
-              utilization.Set( 0 );
+              utilization.Set( 0.0 );
             }
           }
         }

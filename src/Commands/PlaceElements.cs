@@ -10,6 +10,111 @@ namespace Braberex.Commands
     /// to place.
     /// </summary>
     [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_K_150 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_K_150; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_K_200 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_K_200; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_K_250 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_K_250; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_K_300 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_K_300; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_K_350 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_K_350; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_K_400 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_K_400; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_K_550 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_K_550; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_K_800 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_K_800; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_K_1050 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_K_1050; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_K_3000 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_K_3000; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_K_6000 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_K_6000; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_W_150 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_W_150; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_W_200 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_W_200; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_W_250 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_W_250; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_W_300 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_W_300; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_W_350 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_W_350; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_W_400 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_W_400; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_W_550 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_W_550; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_W_800 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_W_800; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_W_1050 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_W_1050; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJTA_W_3000 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJTA_W_3000; }
+    }
+    [Transaction(TransactionMode.Manual)]
     public class PlaceElementJTA_W_6000 : PlaceElement
     {
         /// <summary>
@@ -24,7 +129,7 @@ namespace Braberex.Commands
         public override ExpertElement Element { get => ExpertElement.ButtonJBA_1; }
     }
     /// <summary>
-    /// The JBA classes run from 1 to 7, each returning the ExpertElement member with the same
+    /// The JBA classes run from 1 to 8, each returning the ExpertElement member with the same
     /// suffix. A new size needs both the enum member and a class here.
     /// </summary>
     [Transaction(TransactionMode.Manual)]
@@ -56,6 +161,11 @@ namespace Braberex.Commands
     public class PlaceElementJBA_7 : PlaceElement
     {
         public override ExpertElement Element { get => ExpertElement.ButtonJBA_7; }
+    }
+    [Transaction(TransactionMode.Manual)]
+    public class PlaceElementJBA_8 : PlaceElement
+    {
+        public override ExpertElement Element { get => ExpertElement.ButtonJBA_8; }
     }
     /// <summary>
     /// JDA sizes follow the same rule: class suffix and ExpertElement suffix must match. A mismatch

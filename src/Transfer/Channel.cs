@@ -407,9 +407,9 @@ namespace Braberex.Transfer
                 {
                     if (symbol.GetParameter(out var p, ParameterNames.ElementLength))
                     {
-                        // Compares lengths with exact equality after conversion, so a length that
-                        // differs only by rounding does not match.
-                        return ConvertFromInternal(p) == ElementLength;
+                        // Lengths are stored in feet, so the converted length may differ from
+                        // the millimetres by rounding.
+                        return ConvertFromInternal(p).EqualsEpsilon(ElementLength);
                     }
                 }
                 return false;
