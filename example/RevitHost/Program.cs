@@ -90,7 +90,14 @@ namespace RevitHost
                             Console.WriteLine($"OnShutdown: {application.OnShutdown(controlled)}");
                         return;
                     }
-                    Handle(line);
+                    try
+                    {
+                        Handle(line);
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine(e.Message);
+                    }
                 }
             }
         }

@@ -138,7 +138,8 @@ namespace Braberex.Tests
             second.Utilization = 120;
             var missing = JsonConvertCopy(first);
             missing.ElementGuid = "deleted";
-            missing.ElementLength = 550;
+            // 250 mm has no exact length in feet.
+            missing.ElementLength = 250;
             missing.ProfileType = "50/30";
             var other = JsonConvertCopy(first);
             other.ElementGuid = "other";
@@ -156,7 +157,7 @@ namespace Braberex.Tests
             Assert.Equal("1", TypeText(w, ParameterNames.WarningOverconstraint));
             Assert.Equal("Utilization above 100 %: the anchor channel is overloaded.", TypeText(w, ParameterNames.WarningText));
             var created = session.Instances.Single(i => i.Id != k.Id && i.Id != w.Id);
-            Assert.Equal($"JTA-K L=550 mm ({created.Id})", created.Name);
+            Assert.Equal($"JTA-K L=250 mm ({created.Id})", created.Name);
             Assert.Equal("profiles : 50/30", created.LookupParameter(ParameterNames.ProfileType).AsValueString());
             Assert.False(ExpertFamilyManager.HasFamily(session.Doc, ExpertFamily.JBA));
         }
