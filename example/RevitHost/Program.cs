@@ -77,7 +77,15 @@ namespace RevitHost
 
             while (true)
             {
-                uiapp.RaiseIdling();
+                try
+                {
+                    uiapp.RaiseIdling();
+                }
+                catch (Exception e)
+                {
+                    // Revit reports an event handler's failure and goes on.
+                    Console.WriteLine($"Idling: {e.Message}");
+                }
                 while (uiapp.PostedCommands.TryDequeue(out var posted))
                     Run(posted.Name, commands[posted.Name].Assembly, commands[posted.Name].Class);
                 Console.Write("> ");
