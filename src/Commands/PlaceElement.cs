@@ -49,8 +49,10 @@ namespace Braberex.Commands
             {
                 return null;
             }
-            ExpertFamilyManager.ImportInto(doc, Element.GetFamily());
-            var symbol = ExpertFamilyManager.GetSymbols(doc, Element.GetFamily()).FirstOrDefault(x => x.Name == Element.TypeName());
+            var family = Element.GetFamily();
+            var typeName = Element.TypeName();
+            ExpertFamilyManager.ImportInto(doc, family);
+            var symbol = ExpertFamilyManager.GetSymbols(doc, family).FirstOrDefault(x => x.Name == typeName);
             symbol?.Activate();
             trans.Commit();
             return symbol;
