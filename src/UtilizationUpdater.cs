@@ -16,8 +16,8 @@ namespace Braberex
 
     public UtilizationUpdater( AddInId addInId )
     {
-      // Each instance gets a new GUID, so the updater ID differs for every construction.
-      this.id = new UpdaterId( addInId, Guid.NewGuid() );
+      // A fixed GUID, so the updater keeps its ID across sessions; documents refer to it.
+      this.id = new UpdaterId( addInId, new Guid( "{38E79D74-4A24-46CC-A9A3-99439882CB85}" ) );
     }
 
     public void Register()

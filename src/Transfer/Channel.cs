@@ -217,13 +217,12 @@ namespace Braberex.Transfer
         #region Updating family
         public void AssignToElement(FamilyInstance element)
         {
-            // The element is switched to its custom type before its instance parameters are
-            // written.
-            UpdateType(element);
-            UpdateElement(element);
-
+            // The ids come first, since UpdateType puts ElementId into the type name. The element
+            // is switched to its custom type before its instance parameters are written.
             ElementId = element.Id.IntegerValue;
             ElementGuid = element.UniqueId;
+            UpdateType(element);
+            UpdateElement(element);
         }
 
         private void UpdateElement(FamilyInstance element)
@@ -421,7 +420,7 @@ namespace Braberex.Transfer
         public FamilyInstance CreateElement(Document doc, View view)
         {
             EnsureFamily(doc);
-            // Returns null when no type has exactly this channel length.
+            // Returns null when no type has this channel length.
             if (FindMatchingSymbol(doc) is not FamilySymbol symbol)
             {
                 return null;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
@@ -21,12 +22,16 @@ namespace Braberex.UI
     public class ExportForm : Form
     {
         /// <summary>
-        /// Set by the constructor and cleared in Dispose, so it points to the most recently created
-        /// form that has not been disposed.
+        /// Set by the constructor and cleared when that form is disposed, so it points to the most
+        /// recently created form until that one is disposed.
         /// </summary>
         public static ExportForm Instance;
 
         private readonly TransferObject transfer;
+        /// <summary>
+        /// Every channel of the transfer, in the order of the grid rows.
+        /// </summary>
+        private readonly List<Channel> channels;
 
         public ExportForm(TransferObject transfer)
         {
@@ -35,6 +40,7 @@ namespace Braberex.UI
             LoadResStrings();
 
             this.transfer = transfer;
+            this.channels = transfer.ChannelList.Items;
 
             btnExport.Click += OnExportClick;
             
@@ -93,13 +99,14 @@ namespace Braberex.UI
         }
 
         /// <summary>
-        /// Replaces the channel list with the checked rows only. The indexed Where pairs each
+        /// Sets the channel list to the channels of the checked rows, out of all the form's
+        /// channels, so that every export reads the whole grid. The indexed Where pairs each
         /// channel with the grid row at the same position, which relies on rows being added in list
         /// order.
         /// </summary>
         private void FilterSelectedElements()
         {
-            transfer.ChannelList.Items = transfer.ChannelList.Items.Where((channel, index) => {
+            transfer.ChannelList.Items = channels.Where((channel, index) => {
                 return (bool) dataGrid[gridColumnSelected.Index, index].Value;
             }).ToList();
         }
@@ -115,8 +122,12 @@ namespace Braberex.UI
 
         protected override void Dispose(bool disposing)
         {
-            // Cleared here so that code using Instance cannot reach a disposed form.
-            Instance = null;
+            // Cleared here so that code using Instance cannot reach a disposed form. A newer form
+            // keeps it.
+            if (Instance == this)
+            {
+                Instance = null;
+            }
             if (disposing && components != null)
             {
                 components.Dispose();

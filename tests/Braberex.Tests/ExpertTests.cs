@@ -4,13 +4,16 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Windows.Forms;
 
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
 using Braberex.Commands;
+using Braberex.Common;
 using Braberex.Connection;
 using Braberex.Transfer;
+using Braberex.UI;
 
 using Xunit;
 
@@ -106,6 +109,37 @@ namespace Braberex.Tests
         }
 
         [Fact]
+        public void ExportForm_SendsTheCheckedChannels_OnEveryExport()
+        {
+            var port = FreePort();
+            Environment.SetEnvironmentVariable("EXPERT_PATH", "/bin/true");
+            try
+            {
+                using var session = new Session(port: port);
+                session.Press(ExpertElement.ButtonJTA_K_300);
+                session.Press(ExpertElement.ButtonJTA_K_550);
+                session.Press(ExpertElement.ButtonJTA_W_250);
+                using var form = new ExportForm(TransferObject.LoadFromDocument(session.Doc));
+                form.Show();
+                var grid = form.Controls[0].Controls.OfType<DataGridView>().Single();
+                var expected = Enumerable.Range(0, grid.RowCount).Where(row => row != 1).Select(row => grid[1, row].Value).ToList();
+                grid[0, 1].Value = false;
+                var export = form.Controls[0].Controls.OfType<Button>().Single();
+                export.PerformClick();
+                export.PerformClick();
+
+                using var expert = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 5000 };
+                var reader = new StreamReader(expert.GetStream());
+                for (var i = 0; i < 2; i++)
+                    Assert.Equal(expected, JsonObject<TransferObject>.LoadFromJson(reader.ReadLine()).ChannelList.Items.Select(c => (object)c.ElementName));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("EXPERT_PATH", null);
+            }
+        }
+
+        [Fact]
         public void LoadFromDocument_KeepsOnlyChannelsValidForCalculation()
         {
             using var session = new Session();
@@ -135,6 +169,8 @@ namespace Braberex.Tests
             var transfer = TransferObject.LoadFromDocument(session.Doc);
             var (first, second) = (transfer.ChannelList.Items[0], transfer.ChannelList.Items[1]);
             first.Utilization = 85;
+            // Found by its GUID, whatever element id the results carry.
+            first.ElementId = -1;
             second.Utilization = 120;
             var missing = JsonConvertCopy(first);
             missing.ElementGuid = "deleted";

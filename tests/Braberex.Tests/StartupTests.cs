@@ -32,8 +32,13 @@ namespace Braberex.Tests
             var buttons = panels.SelectMany(p => p.GetItems()).Concat(families.SelectMany(f => f.GetItems())).Cast<RibbonButton>();
             Assert.All(buttons, b => Assert.NotNull(b.LargeImage ?? b.Image));
 
+            var updater = UtilizationUpdater.Instance.GetUpdaterId().GetGUID();
             Assert.Equal(Result.Succeeded, session.Plugin.OnShutdown(session.Controlled));
             Assert.Null(UtilizationUpdater.Instance);
+
+            // The documents that the updater changed refer to it, so a later session keeps its id.
+            using var later = new Session(language);
+            Assert.Equal(updater, UtilizationUpdater.Instance.GetUpdaterId().GetGUID());
         }
 
         [Fact]
