@@ -432,10 +432,6 @@ namespace Braberex.Transfer
                 XYZ.Zero, symbol, view.SketchPlane, StructuralType.NonStructural
             );
 
-            // The ids are set before AssignToElement because UpdateType puts ElementId into the
-            // type name.
-            ElementId = element.Id.IntegerValue;
-            ElementGuid = element.UniqueId;
             AssignToElement(element);
             // Reloads the channel so that it holds what was actually written to the element.
             LoadFrom(element);
