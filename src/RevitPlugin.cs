@@ -216,18 +216,18 @@ namespace Braberex {
         }
 
         static void FillPanelGeneral(RibbonPanel ribbonPanel) {
-            var stakedButtons1 = ribbonPanel.AddStackedItems(CreatePushButtonData(ExpertElement.ButtonAbout), CreatePushButtonData(ExpertElement.ButtonWebsite));
+            var stackedButtons1 = ribbonPanel.AddStackedItems(CreatePushButtonData(ExpertElement.ButtonAbout), CreatePushButtonData(ExpertElement.ButtonWebsite));
             // The stacked items come back in argument order, so index 0 is About and index 1 is
             // Website.
-            var pushButton = (RibbonButton)stakedButtons1[0];
+            var pushButton = (RibbonButton)stackedButtons1[0];
             pushButton.Image = LoadImage("about.png");
-            pushButton = (RibbonButton)stakedButtons1[1];
+            pushButton = (RibbonButton)stackedButtons1[1];
             pushButton.Image = LoadImage("website.png");
 
-            var stakedButtons2 = ribbonPanel.AddStackedItems(CreatePushButtonData(ExpertElement.ButtonTutorial), CreatePushButtonData(ExpertElement.ButtonUpdate));
-            pushButton = (RibbonButton)stakedButtons2[0];
+            var stackedButtons2 = ribbonPanel.AddStackedItems(CreatePushButtonData(ExpertElement.ButtonTutorial), CreatePushButtonData(ExpertElement.ButtonUpdate));
+            pushButton = (RibbonButton)stackedButtons2[0];
             pushButton.Image = LoadImage("tutorial.png");
-            pushButton = (RibbonButton)stakedButtons2[1];
+            pushButton = (RibbonButton)stackedButtons2[1];
             pushButton.Image = LoadImage("update.png");
         }
 

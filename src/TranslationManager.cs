@@ -53,9 +53,9 @@ namespace Braberex
         ? "?"
         : resource;
 
-    public string Translate( string resouce, params object[] args )
+    public string Translate( string resource, params object[] args )
     {
-      var str = this.GetString(resouce);
+      var str = this.GetString(resource);
       try
       {
         return string.Format( str, args );
@@ -64,7 +64,7 @@ namespace Braberex
       {
         // A malformed template or too few args returns the key, template and error text instead of
         // throwing.
-        return resouce + ": \"" + str + "\" -> " + ex.Message;
+        return resource + ": \"" + str + "\" -> " + ex.Message;
       }
     }
   }

@@ -33,7 +33,7 @@ namespace Braberex
     }
 
     /// <summary>
-    /// Nesting counter: only the first BeginUpdate disables, and only the matching last EndUpate
+    /// Nesting counter: only the first BeginUpdate disables, and only the matching last EndUpdate
     /// re-enables. Calls must come in pairs.
     /// </summary>
     private int lockCounter = 0;
@@ -44,7 +44,7 @@ namespace Braberex
         UpdaterRegistry.DisableUpdater( id );
     }
 
-    public void EndUpate()
+    public void EndUpdate()
     {
       if( --lockCounter == 0 )
         UpdaterRegistry.EnableUpdater( id );
@@ -76,7 +76,7 @@ namespace Braberex
       }
       finally
       {
-        this.EndUpate();
+        this.EndUpdate();
       }
     }
 

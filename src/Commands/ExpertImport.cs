@@ -21,9 +21,9 @@ namespace Braberex.Commands
         /// <summary>
         /// The parameter is the JSON text that was queued by PostCommand.
         /// </summary>
-        public override Result ExecuteImpl(ExternalCommandData data, ref string message, ElementSet elements, string paramter)
+        public override Result ExecuteImpl(ExternalCommandData data, ref string message, ElementSet elements, string json)
         {
-            return ExpertImportHelper.ExpertImport(data, ref message, paramter);
+            return ExpertImportHelper.ExpertImport(data, ref message, json);
         }
     }
 
@@ -130,7 +130,7 @@ namespace Braberex.Commands
             }
             finally
             {
-                UtilizationUpdater.Instance?.EndUpate();
+                UtilizationUpdater.Instance?.EndUpdate();
             }
         }
 
