@@ -161,31 +161,31 @@ namespace Braberex
     {
       var family = GetFamily( element );
       // Zero for the family base values themselves.
-      var length = (int) element - (int) family;
+      var size = (int) element - (int) family;
       switch( family )
       {
-        case ExpertFamily.JTA_K: return $"JTA-K L={length} mm";
-        case ExpertFamily.JTA_W: return $"JTA-W L={length} mm";
-        case ExpertFamily.JBA: return $"JBA {length}";
-        case ExpertFamily.JDA: return $"JDA {length} mm";
+        case ExpertFamily.JTA_K: return $"JTA-K L={size} mm";
+        case ExpertFamily.JTA_W: return $"JTA-W L={size} mm";
+        case ExpertFamily.JBA: return $"JBA {size}";
+        case ExpertFamily.JDA: return $"JDA {size} mm";
         // Sizes up to 120 take the HF suffix: 90 gives "JDSD 90HF", 130 gives "JDSD 130".
-        case ExpertFamily.JDSD: return $"JDSD {length}{( length <= 120 ? "HF" : "" )}"; // no unit !?
-        case ExpertFamily.JM_W: return $"JM W{length/100}/{length%100} - L";
-        case ExpertFamily.JTA_RAD: return $"JTA W {length/100}/{length%100}-A4-CE curved";
+        case ExpertFamily.JDSD: return $"JDSD {size}{( size <= 120 ? "HF" : "" )}"; // no unit !?
+        case ExpertFamily.JM_W: return $"JM W{size/100}/{size%100} - L";
+        case ExpertFamily.JTA_RAD: return $"JTA W {size/100}/{size%100}-A4-CE curved";
         // The last digit is split off: a remainder of 226 gives "JTB 60/22/6".
-        case ExpertFamily.JTB: return $"JTB 60/{length/10}/{length%10}";
-        case ExpertFamily.JVB_N: return $"JVB-N-{length}";
+        case ExpertFamily.JTB: return $"JTB 60/{size/10}/{size%10}";
+        case ExpertFamily.JVB_N: return $"JVB-N-{size}";
         // The trailing number depends on the button, not the size. Any other JVB_V element falls
         // through to null.
         case ExpertFamily.JVB_V:
           switch( element )
           {
-            case ExpertElement.ButtonJVB_V_2815: return $"JVB-V-{length}-108";
-            case ExpertElement.ButtonJVB_V_3817: return $"JVB-V-{length}-122";
-            case ExpertElement.ButtonJVB_V_5030: return $"JVB-V-{length}-152";
+            case ExpertElement.ButtonJVB_V_2815: return $"JVB-V-{size}-108";
+            case ExpertElement.ButtonJVB_V_3817: return $"JVB-V-{size}-122";
+            case ExpertElement.ButtonJVB_V_5030: return $"JVB-V-{size}-152";
           }
           break;
-        case ExpertFamily.JXA: return $"JXA(-PC) L={length} mm";
+        case ExpertFamily.JXA: return $"JXA(-PC) L={size} mm";
       }
       return null;
     }

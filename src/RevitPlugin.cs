@@ -175,14 +175,14 @@ namespace Braberex {
                 }
             };
 
-            int j = 0;
+            int imageIndex = 0;
             foreach (var group in buttonsGroup) {
                 var items = new List<PulldownButtonData>();
                 foreach (var item in group) {
                     var button = CreatePulldownButtonData(item[0]);
-                    // j keeps counting across groups, so each family takes the next image in the
-                    // list.
-                    button.Image = images[j++];
+                    // imageIndex keeps counting across groups, so each family takes the next image in
+                    // the list.
+                    button.Image = images[imageIndex++];
                     items.Add(button);
                 }
 
@@ -194,22 +194,22 @@ namespace Braberex {
 
                 for (var i = 0; i < stackedItems.Count; i++) {
                     // Index 1 is always the import command and goes above the separator.
-                    var button = CreatePushButtonData(group[i][1]);
-                    button.LargeImage = LoadImage("import.png");
+                    var importButton = CreatePushButtonData(group[i][1]);
+                    importButton.LargeImage = LoadImage("import.png");
 
                     // This cast holds because every stacked item was created from
                     // PulldownButtonData.
                     var pulldownButton = (PulldownButton)stackedItems[i];
-                    pulldownButton.AddPushButton(button);
+                    pulldownButton.AddPushButton(importButton);
                     pulldownButton.AddSeparator();
 
                     // Entries from index 2 onward are the size variants and are added in list
                     // order.
                     for (var k = 2; k < group[i].Count; k++) {
-                        var button2 = CreatePushButtonData(group[i][k]);
-                        button2.LargeImage = LoadImage("create.png");
+                        var sizeButton = CreatePushButtonData(group[i][k]);
+                        sizeButton.LargeImage = LoadImage("create.png");
 
-                        pulldownButton.AddPushButton(button2);
+                        pulldownButton.AddPushButton(sizeButton);
                     }
                 }
             }
