@@ -49,7 +49,7 @@ namespace Braberex
     /// Family values are multiples of one million, so 3000000 gives index 3. Index 1 picks the
     /// first entry in GetFilePath's table.
     /// </summary>
-    public static int GetIndex( this ExpertFamily family ) => (int) family / 1000000;
+    public static int GetIndex( this ExpertFamily family ) => (int) family / ExpertFamilyOffset.Value;
 
     public static string GetFilePath( this ExpertFamily family )
     {
@@ -295,6 +295,6 @@ namespace Braberex
     /// <summary>
     /// Integer division drops the size: 5004022 becomes 5000000. Values below one million map to 0.
     /// </summary>
-    public static ExpertFamily GetFamily( this ExpertElement element ) => (ExpertFamily)((int) element / 1000000 * 1000000);
+    public static ExpertFamily GetFamily( this ExpertElement element ) => (ExpertFamily)((int) element / ExpertFamilyOffset.Value * ExpertFamilyOffset.Value);
   }
 }
