@@ -18,10 +18,10 @@ namespace Braberex
     /// </summary>
     public static Schema GetSchema( bool create = true )
     {
-      var schema = Schema.Lookup(ProjectGuidSchema.SchemaId);
+      var schema = Schema.Lookup(SchemaId);
       if (schema == null && create)
       {
-        var builder = new SchemaBuilder( ProjectGuidSchema.SchemaId );
+        var builder = new SchemaBuilder( SchemaId );
         builder.SetSchemaName( "UniqueProjectSchema" );
         builder.AddSimpleField( "GUID", typeof( Guid ) );
         schema = builder.Finish();
@@ -53,7 +53,7 @@ namespace Braberex
             {
               storage = DataStorage.Create( doc );
               storage.Name = name;
-              var entity = new Entity( ProjectGuidSchema.GetSchema() );
+              var entity = new Entity( GetSchema() );
               entity.Set<Guid>( "GUID", guid = Guid.NewGuid() );
               storage.SetEntity( entity );
               t.Commit();
@@ -65,7 +65,7 @@ namespace Braberex
       else
       {
         // The schema is registered here, since the storage passed the schema filter.
-        var entity = storage.GetEntity( ProjectGuidSchema.GetSchema(false) );
+        var entity = storage.GetEntity( GetSchema(false) );
         if( entity.IsValid() )
         {
           guid = entity.Get<Guid>( "GUID" );

@@ -118,8 +118,8 @@ namespace Braberex {
             var pushButton = (RibbonButton)ribbonPanel.AddItem(CreatePushButtonData(ExpertElement.ButtonExport));
             pushButton.LargeImage = LoadImage("expert.png");
 
-            // Anything other than true disables the export button and shows the "missing" tooltip.
-            if (ExpertUtility.IsInstalled == true) {
+            // Without Expert installed, the export button is disabled and shows the "missing" tooltip.
+            if (ExpertUtility.IsInstalled) {
                 pushButton.ToolTip = "exportTooltip"._();
             } else {
                 pushButton.Enabled = false;

@@ -22,7 +22,7 @@ namespace Braberex
 
     public void Register()
     {
-      UpdaterRegistry.RegisterUpdater( this as IUpdater );
+      UpdaterRegistry.RegisterUpdater( this );
       // Fires on any change type to elements of the structural connections category.
       UpdaterRegistry.AddTrigger( id, new ElementCategoryFilter( BuiltInCategory.OST_StructConnections ), Element.GetChangeTypeAny() );
     }

@@ -114,7 +114,7 @@ namespace Braberex.Commands
                                         }
                                         else
                                         {
-                                            fi = channel.CreateElement(doc, uidoc.ActiveView);
+                                            channel.CreateElement(doc, uidoc.ActiveView);
                                         }
                                     }
                                     break;

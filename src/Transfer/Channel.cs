@@ -308,8 +308,7 @@ namespace Braberex.Transfer
             // mm (12345)". For this reason ElementId must be set before this runs.
             customType.Name = $"{FamilyName} L={ElementLength} mm ({ElementId})";
 
-            Parameter p = null;
-            if (customType.GetParameter(out p, ParameterNames.ElementLength))
+            if (customType.GetParameter(out var p, ParameterNames.ElementLength))
             {
                 p.Set(ConvertToInternal(ElementLength));
             }
@@ -359,8 +358,7 @@ namespace Braberex.Transfer
         /// </summary>
         private static bool IsCustomType(ElementType type)
         {
-            Parameter param;
-            if (!type.GetParameter(out param, ParameterNames.JTADefault))
+            if (!type.GetParameter(out var param, ParameterNames.JTADefault))
             {
                 return false;
             }
@@ -375,8 +373,7 @@ namespace Braberex.Transfer
                     return false;
                 }
 
-                Parameter param = null;
-                if (!type.GetParameter(out param, ParameterNames.JTADefault))
+                if (!type.GetParameter(out var param, ParameterNames.JTADefault))
                 {
                     return false;
                 }
